@@ -1,0 +1,19 @@
+using System;
+
+namespace LORVITRA.IO.Compression.Zlib {
+	/// <summary>
+	/// zlib's compression levels, from Level0 (no compression) to Level9 (best compression).
+	/// </summary>
+	public enum ZlibCompressionLevel {
+		Level0 = 0,
+		Level1 = 1,
+		Level2 = 2,
+		Level3 = 3,
+		Level4 = 4,
+		Level5 = 5,
+		Level6 = 6,
+		Level7 = 7,
+		Level8 = 8,
+		Level9 = 9
+	}
+}
