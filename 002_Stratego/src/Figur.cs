@@ -53,7 +53,7 @@ namespace Stratego
             figur.BackColor = Color.Transparent;
             // Images are read from a relative folder and named by the team's first letter and the
             // type number, so the working directory must hold pictures.
-            figur.Image = Image.FromFile(".\\pictures\\" + team.Substring(0, 1) + type.ToString() + ".gif");
+            figur.Image = Image.FromFile("./pictures/" + team.Substring(0, 1) + type.ToString() + ".gif");
 			figur.Name = "Figur";
 			figur.TabIndex = 0;
 			figur.MouseUp += new MouseEventHandler(this.figurMouseUp);
@@ -706,14 +706,14 @@ namespace Stratego
         // loads hiding image of figure
         public void LoadHidingImage()
         {
-            figur.Image = Image.FromFile(".\\pictures\\" + team.Substring(0, 1) + "h.gif");
+            figur.Image = Image.FromFile("./pictures/" + team.Substring(0, 1) + "h.gif");
             figur.Update();
         }
 
         // loads normal image of figure
         public void LoadNormalImage()
         {
-            figur.Image = Image.FromFile(".\\pictures\\" + team.Substring(0, 1) + type.ToString() + ".gif");
+            figur.Image = Image.FromFile("./pictures/" + team.Substring(0, 1) + type.ToString() + ".gif");
             figur.Update();
         }
 

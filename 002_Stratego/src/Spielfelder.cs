@@ -99,7 +99,7 @@ namespace Stratego {
 		{
 			myGUI = GUI;
 			Spielfeldhintergrund = new System.Windows.Forms.PictureBox();
-			Spielfeldhintergrund.Image = System.Drawing.Image.FromFile(".\\pictures\\Spielfelder.jpg");
+			Spielfeldhintergrund.Image = System.Drawing.Image.FromFile("./pictures/Spielfelder.jpg");
 			Spielfeldhintergrund.Location = new System.Drawing.Point(spacex,spacey);
 			Spielfeldhintergrund.Name = "Spielfeldhintergrund";
 			Spielfeldhintergrund.Size = new System.Drawing.Size(size,size);

@@ -74,6 +74,9 @@ namespace Stratego
 		public Stratego()
 		{
 			InitializeComponent();
+			// The board and the pieces are laid out in pixels, so the form is not scaled to the
+			// screen font
+			this.AutoScale = false;
 
 			// Lets child controls use a transparent BackColor over the form.
 			this.SetStyle(ControlStyles.SupportsTransparentBackColor,true);
@@ -460,6 +463,8 @@ namespace Stratego
 			if (buttonbegin.Text == "Spiel beginnen")
 			{
 				GameMode="play";
+				// A game that follows an ended one starts without the end flag
+				gameover = false;
 				// The fields are unlocked before the blue pieces are placed, and the pieces are
 				// drawn last.
 				meineSpielfelder.AllowFields();
@@ -574,10 +579,21 @@ namespace Stratego
 			{
 				this.Controls.Add(blue.getFigur(j));
 				blue.getThis(j).MakeNormal();
+				blue.getThis(j).LoadHidingImage();
 				blue.getFigur(j).Location = meineSpielfelder.placeFigur(blue.getThis(j), FinalPlaceArray[j]);
 			}
 		}
 		
+		/// <summary>
+		/// A piece left (delta -1) or came back to (delta 1) the shelf: changes the count of its
+		/// type and shows the counts.
+		/// </summary>
+		public void CounterChange(int type, int delta)
+		{
+			CounterArray[type] += delta;
+			CounterBoxText();
+		}
+
 		private void CounterBoxText()
 		{
 			// Two columns: indices 0–5 on the left and 6–11 on the right. The newline runs space
