@@ -83,7 +83,14 @@ namespace Stratego
 			this.Name = "Hilfe";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Hilfe";
+			this.Load += new System.EventHandler(this.Hilfe_Load);
 			this.ResumeLayout(false);
+		}
+
+		private void Hilfe_Load(object sender, System.EventArgs e)
+		{
+			// The caret at the start, so the read-only text is not shown selected
+			textBox1.Select(0,0);
 		}
 
 		private void button1_Click(object sender, System.EventArgs e)
