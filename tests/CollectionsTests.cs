@@ -67,8 +67,9 @@ namespace LORVITRA.Tests
 			Assert.Equal(new Set(1, 2), a - b);
 			Assert.Equal(new Set(1, 2, 5), a ^ b);
 			Assert.True(new Set(3, 4) < a);
-			Assert.False(a < a);
-			Assert.True(a <= a);
+			Set same = a.Clone();
+			Assert.False(a < same);
+			Assert.True(a <= same);
 			Assert.True(a > new Set(1));
 			Assert.False(b >= a);
 

@@ -68,7 +68,7 @@ namespace LORVITRA.Tests
 		class PointedRegionControl : RegionBasedToastPopupControl
 		{
 			public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
-			public void Leave() { OnMouseLeave(EventArgs.Empty); }
+			public void PointerLeaves() { OnMouseLeave(EventArgs.Empty); }
 		}
 
 		[Fact]
@@ -93,7 +93,7 @@ namespace LORVITRA.Tests
 			control.MoveTo(30, 20);
 			control.MoveTo(31, 20);
 			control.MoveTo(80, 80);
-			control.Leave();
+			control.PointerLeaves();
 
 			Assert.Equal(new[] { "enter first", "move first 20,15", "move first 21,15", "leave first", "enter second", "move second 80,80", "leave second" }, events);
 		}
