@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using LORVITRA.Collections;
 using LORVITRA.Collections.Filters;
 using Xunit;
@@ -55,6 +57,29 @@ namespace LORVITRA.Tests
 			foreach (int key in expected)
 				Assert.Equal(key * 2, tree[key]);
 			Assert.Equal(expected.Cast<object>().ToArray(), List(tree.Keys));
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TreeComesBackWholeFromSerialization(bool avl)
+		{
+			BinaryTree tree = avl ? new AVLBinaryTree(CultureInfo.InvariantCulture) : new BinaryTree(CultureInfo.InvariantCulture);
+			for (int i = 0; i < 50; i++)
+				tree.Add(i * 37 % 50, "v" + i * 37 % 50);
+			MemoryStream stream = new MemoryStream();
+			new BinaryFormatter().Serialize(stream, tree);
+			stream.Position = 0;
+			BinaryTree copy = (BinaryTree)new BinaryFormatter().Deserialize(stream);
+
+			Assert.Equal(50, copy.Count);
+			Assert.Equal(tree.GetKeys(), copy.GetKeys());
+			Assert.Equal(List(tree.Values), List(copy.Values));
+			Assert.Equal(21, copy.GetNextKey(20));
+			copy.Add(50, "v50");
+			copy.Remove(0);
+			Assert.Equal(Enumerable.Range(1, 50).Cast<object>().ToArray(), List(copy));
+			Assert.Equal(50, copy.Count);
 		}
 
 		[Fact]

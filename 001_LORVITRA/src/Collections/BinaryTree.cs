@@ -1449,12 +1449,20 @@ namespace LORVITRA.Collections
 
 		public virtual void OnDeserialization(object sender)
 		{
-			// Rebuild count
+			// Rebuild count and the parent links, as the nodes' own callbacks may run after this one
 			_Count = 0;
+			Stack nodes = new Stack();
 			if (this.Root != null)
+				nodes.Push(this.Root);
+			while (nodes.Count > 0)
 			{
-				for (Node node = this.Root.GetFirstInSubtree(); node != null; node = node.GetNext())
-					_Count++;
+				Node node = (Node)nodes.Pop();
+				node.OnDeserialization(sender);
+				_Count++;
+				if (node.Left != null)
+					nodes.Push(node.Left);
+				if (node.Right != null)
+					nodes.Push(node.Right);
 			}
 		}
 
