@@ -207,6 +207,31 @@ namespace LORVITRA.Tests
 		}
 
 		[Fact]
+		public void RedKeepsTheTurnAfterTheGameHasEnded()
+		{
+			using (Game form = NewGame())
+			{
+				form.gameover = true;
+				form.myPlayer.setNichtDran(60, 50, 0);
+				Assert.True(form.myPlayer.getDran());
+			}
+		}
+
+		[Fact]
+		public void NewGameHidesTheBluePiecesAndShowsTheRedOnes()
+		{
+			using (Game form = StartedGame())
+			{
+				form.Show();
+				form.red.getFigur(5).Hide();
+				form.gameover = true;
+				typeof(Game).GetMethod("newGame", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+				Assert.All(Enumerable.Range(0, 40), i => Assert.False(form.blue.getFigur(i).Visible));
+				Assert.All(Enumerable.Range(0, 40), i => Assert.True(form.red.getFigur(i).Visible));
+			}
+		}
+
+		[Fact]
 		public void RedKeepsPlayingWhileItHasAMovablePiece()
 		{
 			using (Game form = StartedGame())

@@ -27,9 +27,12 @@ namespace Stratego
 		/// </summary>
 		public override void makeTurn(int oldFeld, int neuFeld, int type)
 		{
-			// Blue moves only while a game is being played
+			// Blue moves only while a game is being played; else red keeps the turn
 			if (myGUI.gameover || myGUI.getGameMode() != "play")
+			{
+				myGUI.myPlayer.makeTurn(oldFeld, neuFeld, 0);
 				return;
+			}
 
 			Spielfelder felder = myGUI.meineSpielfelder;
 

@@ -82,6 +82,8 @@ namespace Stratego
 		{
 			for(int i =0 ; i < Figuren.GetLength(0); i++)
 			{
+				// shows the figure again, so a blue one is hidden after this
+				getThis(i).Reset();
 				// the actual meaning of this command is to tell if the figure on position i is a blue one
 				if(getThis(i).sameTeamString("blue"))
 				{
@@ -90,7 +92,6 @@ namespace Stratego
 				getFigur(i).Hide();
 				getThis(i).LoadHidingImage();
 				}
-				getThis(i).Reset();
 			}
 		}
 
