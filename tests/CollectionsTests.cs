@@ -46,11 +46,19 @@ namespace LORVITRA.Tests
 		[Fact]
 		public void AvlTreeStaysOrderedThroughSortedInsertsAndRemoves()
 		{
-			AVLBinaryTree tree = new AVLBinaryTree(CultureInfo.InvariantCulture);
+			CheckedAvlTree tree = new CheckedAvlTree();
+			foreach (int key in new[] { 20, 10, 30, 5 })
+				tree.Add(key, key);
+			tree.Remove(10);
+			Assert.Equal(20, tree.ChildRemovedFrom);
+			tree.Clear();
 			for (int i = 0; i < 500; i++)
 				tree.Add(i, i * 2);
 			for (int i = 0; i < 500; i += 3)
+			{
 				tree.Remove(i);
+				Assert.True(tree.Check() > 0, "stale depth or unbalanced after removing " + i);
+			}
 			object[] keys = tree.GetKeys();
 			int[] expected = Enumerable.Range(0, 500).Where(i => i % 3 != 0).ToArray();
 			Assert.Equal(expected.Cast<object>().ToArray(), keys);
@@ -103,10 +111,14 @@ namespace LORVITRA.Tests
 			Assert.False(notA.Contains(1));
 			Assert.True(notA.Contains(99));
 			Assert.True(new Set(1) < (a + notA));
+			Assert.True(!new Set(1) >= !new Set(1, 2));
+			Assert.False(!new Set(1, 2) >= !new Set(1));
+			Assert.True(!new Set(1, 2) < !new Set(1));
 
 			Set ci = Set.CreateCaseInsensitive("Alpha", "beta");
 			Assert.True(ci.Contains("ALPHA"));
 			Assert.Equal(2, ci.Count);
+			new Set().CopyTo(new object[0], 0);
 
 			int changes = 0;
 			Set watched = new Set();
@@ -139,6 +151,7 @@ namespace LORVITRA.Tests
 			Assert.Equal(new object[] { 10 }, List(CollectionFilter.Filter(values, new AndFilter(new RangeFilter(5, 15), new SetFilter(10, 20)))));
 			Assert.Equal(new object[] { 15, 20 }, List(CollectionFilter.Filter(values, new DelegateFilter(delegate(object v, ref bool match) { match = (int)v > 10; }))));
 			Assert.Equal(new object[] { null }, List(CollectionFilter.Filter(new object[] { "a", null }, new NullFilter())));
+			Assert.Equal(new object[] { "a" }, List(CollectionFilter.Filter(new object[] { "a", null, 1 }, new InheritsFromFilter(typeof(string)))));
 			Assert.Equal(new object[] { "apple", "avocado" }, List(CollectionUtils.Filter(new[] { "apple", "pear", "avocado" }, new RegexFilter("^a"))));
 			Assert.Throws<ArgumentException>(() => new AndFilter(new NullFilter()));
 
@@ -157,6 +170,22 @@ namespace LORVITRA.Tests
 		{
 			Assert.Equal(new object[] { 1, 2, 3 }, CollectionUtils.Sort(new[] { 3, 1, 2 }));
 			Assert.Equal(new object[] { 3, 2, 1 }, CollectionUtils.Sort(new ReverseComparer(), new[] { 3, 1, 2 }));
+		}
+
+		class CheckedAvlTree : AVLBinaryTree
+		{
+			public CheckedAvlTree() : base(CultureInfo.InvariantCulture) {}
+			// The tree's depth, or -1 where a stored depth is stale or the two sides of a node differ by more than one
+			public int Check() { return Check((AVLNode)Root); }
+			public object ChildRemovedFrom;
+			protected override void OnChildRemoved(Node node) { ChildRemovedFrom = node.Key; base.OnChildRemoved(node); }
+			static int Check(AVLNode node)
+			{
+				if (node == null) return 0;
+				int left = Check((AVLNode)node.Left), right = Check((AVLNode)node.Right);
+				int depth = Math.Max(left, right) + 1;
+				return left < 0 || right < 0 || Math.Abs(left - right) > 1 || node.Depth != depth ? -1 : depth;
+			}
 		}
 
 		class ReverseComparer : IComparer

@@ -32,13 +32,15 @@ namespace LORVITRA.Tests
 			Assert.Throws<SynchronizedQueueFullException>(() => queue.Enqueue("y", 50));
 			Assert.Equal("x", queue.Dequeue(0));
 
-			Exception caught = null;
-			Thread waiter = new Thread(() => { try { queue.Dequeue(); } catch (Exception e) { caught = e; } });
-			waiter.Start();
+			Exception[] caught = new Exception[2];
+			Thread[] waiters = Enumerable.Range(0, 2).Select(i => new Thread(() => { try { queue.Dequeue(); } catch (Exception e) { caught[i] = e; } })).ToArray();
+			foreach (Thread waiter in waiters)
+				waiter.Start();
 			Thread.Sleep(100);
 			queue.Abort();
-			Assert.True(waiter.Join(5000));
-			Assert.IsType<SynchronizedQueueAbortedException>(caught);
+			foreach (Thread waiter in waiters)
+				Assert.True(waiter.Join(5000));
+			Assert.All(caught, e => Assert.IsType<SynchronizedQueueAbortedException>(e));
 		}
 
 		class Counter : CoRoutine

@@ -71,11 +71,10 @@ namespace LORVITRA.Collections
 		/// </summary>
 		protected override void OnChildRemoved(Node node)
 		{
-			// After a child is removed the stored depth of this node is stale, so it is
-			// recalculated before AdjustDepth compares it.
+			// After a child is removed the stored depth of this node is stale; AdjustDepth compares
+			// it with the children's depths and walks up from here.
 			base.OnChildRemoved(node);
 			AVLNode avlNode = (AVLNode)node;
-			avlNode.CalculateDepth();
 			AdjustDepth(avlNode);
 		}
 
@@ -86,9 +85,6 @@ namespace LORVITRA.Collections
 		{
 			base.OnAfterRepositioned(node);
 			AVLNode avlNode = (AVLNode)node;
-			// Recalculate here because AdjustDepth stops as soon as a node's stored depth matches
-			// the computed one, and a stale value could stop it too early.
-			avlNode.CalculateDepth();
 			AdjustDepth(avlNode);
 		}
 
@@ -105,17 +101,14 @@ namespace LORVITRA.Collections
 		/// <param name="node">The node from which the recalculations will start in the tree.</param>
 		protected void AdjustDepth(AVLNode node)
 		{
-			// Walks from the given node toward the root, updating depths and rotating where the
-			// two sides differ by more than one.
+			// Walks from the given node up to the root, updating depths and rotating where the
+			// two sides differ by more than one. It does not stop where a depth is unchanged, as
+			// a removal can unbalance a node without changing its depth.
 			while(node != null)
 			{
 				int leftDepth  = DepthOf((AVLNode)node.Left);
 				int rightDepth = DepthOf((AVLNode)node.Right);
 				int depth = Math.Max(leftDepth, rightDepth)+1;
-				// Early exit: if this node's depth did not change, no ancestor's depth can change
-				// either, so the walk ends.
-				if(node.Depth == depth) return;
-
 				node.Depth = depth;
 
 				// Example: left depth 3 and right depth 1 differ by 2, so this node is rotated; a
@@ -124,13 +117,14 @@ namespace LORVITRA.Collections
 				{
 					if(leftDepth > rightDepth)
 					{
-						// The rotation returns the new subtree root, and the loop continues from
-						// there so its parents are checked next.
-						node = RotateRight(node);
+						// The rotation moves the node down under the new subtree root; the loop
+						// checks it again, as a removal can leave it more than one level out of
+						// balance, and then goes on up through the new subtree root.
+						RotateRight(node);
 					}
 					else
 					{
-						node = RotateLeft(node);
+						RotateLeft(node);
 					}					
 				}
 				else

@@ -117,7 +117,7 @@ namespace LORVITRA.Collections
 					throw new ArgumentNullException("childNode");
 				// Attaching a node to itself would make a cycle.
 				if (childNode == this)
-					throw new ArgumentException("childNode", "Node cannot be attached to itself");
+					throw new ArgumentException("Node cannot be attached to itself", "childNode");
 				if (keyComparer == null)
 					throw new ArgumentNullException("keyComparer");
 
@@ -125,7 +125,7 @@ namespace LORVITRA.Collections
 				int compare = keyComparer.Compare(childNode.Key, _Key);
 				// Equal keys are refused, as a search tree holds each key only once.
 				if (compare == 0)
-					throw new ArgumentException("childNode", "Child node has same key as parent");
+					throw new ArgumentException("Child node has same key as parent", "childNode");
 
 				// Attach node as left/right child node
 				if (compare < 0)
@@ -618,8 +618,8 @@ namespace LORVITRA.Collections
 					if (_Node != null)
 						_Node = _Node.GetFirstInSubtree();
 				}
-				else
-					// Continue
+				else if (_Node != null)
+					// Continue; past the end the node stays null
 					_Node = _Node.GetNext();
 
 				// Check if we should apply filter
@@ -990,9 +990,10 @@ namespace LORVITRA.Collections
 				// Removing a missing key does nothing and leaves the version unchanged.
 				if (node != null)
 				{
-					// Save left and right nodes for later notifications
+					// Save parent, left and right nodes for later notifications
 					Node leftNode = node.Left;
 					Node rightNode = node.Right;
+					Node parentNode = node.Parent;
 
 					// Notify sub-class
 					this.OnBeforeRemoveNode(node);
@@ -1047,8 +1048,7 @@ namespace LORVITRA.Collections
 						lastNode.Right = rightNode;
 					}
 
-					// Save node parent, unlink node and notify sub-class
-					Node parentNode = node.Parent;
+					// Unlink node and notify sub-class
 					node.Unlink();
 					this.OnAfterRemoveNode(node);
 
@@ -1273,6 +1273,7 @@ namespace LORVITRA.Collections
 		{
 			// Clear binary tree
 			_Count = 0;
+			this.IncreaseVersion();
 
 			// Clear root node
 			this.Root = null;

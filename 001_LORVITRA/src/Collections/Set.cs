@@ -143,7 +143,7 @@ namespace LORVITRA.Collections
 		{
 			if (array == null)
 				throw new ArgumentNullException("array");
-			if (index<array.GetLowerBound(0) || index>array.GetUpperBound(0))
+			if (index<array.GetLowerBound(0) || index>array.GetUpperBound(0)+1)
 				throw new ArgumentOutOfRangeException("index");
 			// Requires room for every value from index onward. For example, 3 values at index 8
 			// need an upper bound of at least 10.
@@ -457,16 +457,13 @@ namespace LORVITRA.Collections
 
 		public override int GetHashCode()
 		{
-			// Mixes the flag, the comparer and provider instances, and every stored key with XOR,
-			// so the result does not depend on table order.
+			// Mixes the flag and every stored key (hashed by the provider, as the table does) with
+			// XOR, so the result does not depend on table order. Equals does not compare the
+			// comparers, so neither does the hash.
 			int hashCode=this._IsComplement.GetHashCode();
 
-			if (this._HashCodeProvider!=null)
-				hashCode ^= this._HashCodeProvider.GetHashCode();
-			if (this._Comparer!=null)
-				hashCode ^= this._Comparer.GetHashCode();
 			foreach (DictionaryEntry entry in this._Values)
-				hashCode ^= entry.Key.GetHashCode();
+				hashCode ^= this._HashCodeProvider!=null ? this._HashCodeProvider.GetHashCode(entry.Key) : entry.Key.GetHashCode();
 
 			return hashCode;
 		}
@@ -659,15 +656,15 @@ namespace LORVITRA.Collections
 				throw new ArgumentNullException("otherSet");
 
 			// A complemented set is infinite, so only another complement can contain it. That
-			// holds when none of this set's exclusions are members of otherSet, since otherSet's
-			// table lists the values it lacks.
+			// holds when each of this set's exclusions is also excluded from otherSet, since
+			// otherSet's table lists the values it lacks.
 			if (otherSet._IsComplement)
 			{
 				if (!_IsComplement)
 					return false;
 
 				foreach (DictionaryEntry e in _Values)
-					if (otherSet._Values.Contains(e.Key))
+					if (!otherSet._Values.Contains(e.Key))
 						return false;
 			}
 			else

@@ -137,28 +137,26 @@ namespace LORVITRA.Threading {
 				lock ( this ) {
 
 					// Verify that there is still data in the queue;
-					// we might have been signalled by a previous call
-					if ( _Queue.Count > 0 )
-						break;
+					// we might have been signalled by a previous call.
+					// It is taken under this same lock, so a Clear can't empty the queue in between.
+					if ( _Queue.Count > 0 ) {
+						try {
+							return _Queue.Dequeue();
+
+						// Update events
+						} finally {
+							// The wait consumed the event's signal, so it must be re-set here if items
+							// remain. Otherwise other consumers would block despite a non-empty queue.
+							// This also frees room for producers.
+							UpdateEvents();
+						}
+					}
 
 					// Hmm.. some other thread must have emptied the
 					// queue after the EmptyEvent was reset by us, but
 					// before we could dequeue the object.
 					//
 					// So let's just update the events and try again..
-					UpdateEvents();
-				}
-			}
-
-			lock ( this ) {
-				try {
-					return _Queue.Dequeue();
-
-				// Update events
-				} finally {
-					// The wait consumed the event's signal, so it must be re-set here if items
-					// remain. Otherwise other consumers would block despite a non-empty queue.
-					// This also frees room for producers.
 					UpdateEvents();
 				}
 			}
@@ -216,8 +214,11 @@ namespace LORVITRA.Threading {
 		/// </summary>
 		///
 		void CheckNotAborted() {
-			if ( _Aborted )
+			if ( _Aborted ) {
+				// A woken thread consumed the event's signal; setting it again wakes the next one
+				UpdateEvents();
 				throw new SynchronizedQueueAbortedException( "Synchronized queue is aborted" );
+			}
 		}
 
 
@@ -235,8 +236,8 @@ namespace LORVITRA.Threading {
 		///   </exception>
 		///
 		public void Abort() {
-			// The flag is set before the events so any thread they wake sees it in CheckNotAborted
-			// and throws instead of touching the queue.
+			// The flag is set before the events so any thread they wake sees it in CheckNotAborted,
+			// sets the event again for the next waiter and throws instead of touching the queue.
 			_Aborted = true;
 			_FullEvent.Set();
 			_EmptyEvent.Set();
@@ -342,6 +343,8 @@ namespace LORVITRA.Threading {
 
 				// Dispose dynamic members
 				_Queue = null;
+				_FullEvent.Close();
+				_EmptyEvent.Close();
 
 			// Update _Disposed state
 			} finally {

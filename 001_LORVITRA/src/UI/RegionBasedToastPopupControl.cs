@@ -69,7 +69,7 @@ namespace LORVITRA.UI
 			// Presses go to the region found by the last move; none if the pointer was over no
 			// enabled region.
 			if (_CurrentRegion != null) {
-				_CurrentRegion.OnMouseDown(new RegionMouseEventArgs(_CurrentRegion, this.ToastPopup, e.Button, e.X, e.Y));
+				_CurrentRegion.OnMouseDown(new RegionMouseEventArgs(_CurrentRegion, this.ToastPopup, e.Button, e.X - _CurrentRegion.Region.Left, e.Y - _CurrentRegion.Region.Top));
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace LORVITRA.UI
 			base.OnMouseUp (e);
 
 			if (_CurrentRegion != null) {
-				_CurrentRegion.OnMouseUp(new RegionMouseEventArgs(_CurrentRegion, this.ToastPopup, e.Button, e.X, e.Y));
+				_CurrentRegion.OnMouseUp(new RegionMouseEventArgs(_CurrentRegion, this.ToastPopup, e.Button, e.X - _CurrentRegion.Region.Left, e.Y - _CurrentRegion.Region.Top));
 			}
 		}
 

@@ -395,6 +395,8 @@ namespace LORVITRA.Collections.Filters
 		public override bool Match(object value)
 		{
 			// Check inheritance
+			if (value == null)
+				return false;
 			return _Type.IsAssignableFrom(value.GetType());
 		}
 	}

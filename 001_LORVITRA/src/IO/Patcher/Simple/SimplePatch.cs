@@ -350,9 +350,9 @@ namespace LORVITRA.IO.Patcher.Simple
 				while (true)
 				{
 					// Each start offset is kept so that offset plus blockSize stays inside the
-					// filled window.
-					int oldLength = Math.Min(offset, Available - blockSize);
-					int newLength = Math.Min(offset, newBuffer.Available - blockSize);
+					// filled window; the last start is Available - blockSize.
+					int oldLength = Math.Min(offset, Available - blockSize + 1);
+					int newLength = Math.Min(offset, newBuffer.Available - blockSize + 1);
 
 					for (int o = 0; o < oldLength; o++)
 					{
