@@ -41,6 +41,16 @@ namespace LORVITRA.Tests
 			return form;
 		}
 
+		static void Mouse(Figur figur, string handler)
+		{
+			typeof(Figur).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(figur, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+		}
+
+		static bool BeginEnabled(Game form)
+		{
+			return ((Button)typeof(Game).GetField("buttonbegin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Enabled;
+		}
+
 		static int SquareOf(Game form, Figur figur)
 		{
 			for (int i = 0; i < 100; i++)
@@ -78,6 +88,34 @@ namespace LORVITRA.Tests
 				string text = form.Controls.Find("CounterBox", false)[0].Text;
 				Assert.StartsWith("1x", text);
 				Assert.Contains("7x", text);
+			}
+		}
+
+		[Fact]
+		public void SetupNeedsAllFortyPiecesAndTheShelfTakesOneBack()
+		{
+			using (Game form = NewGame())
+			{
+				Assert.False(BeginEnabled(form));
+				for (int i = 0; i < 40; i++)
+				{
+					Figur figur = form.red.getThis(i);
+					figur.setLocation(form.meineSpielfelder.placeFigur(figur, 60 + i));
+					form.beginCheck();
+					Assert.Equal(i == 39, BeginEnabled(form));
+				}
+
+				// The last piece goes back onto the shelf, and another piece takes its square
+				Figur last = form.red.getThis(39), first = form.red.getThis(0);
+				Mouse(last, "figurMouseDown");
+				Cursor.Position = new Point(form.meineSpielfelder.meinFeldBild.getX() + 700, form.meineSpielfelder.meinFeldBild.getY() + 100);
+				Mouse(last, "figurMouseUp");
+				Assert.True(last.getFigur().Location.X > 600);
+				Assert.False(BeginEnabled(form));
+				form.meineSpielfelder.nichtBesetzt(60);
+				first.setLocation(form.meineSpielfelder.placeFigur(first, 99));
+				Mouse(last, "figurMouseDown");
+				Assert.True(form.meineSpielfelder.Besetzt(99));
 			}
 		}
 
@@ -178,6 +216,8 @@ namespace LORVITRA.Tests
 				Attack(form, redSpy, blueMarshal);
 				Assert.Equal(marshalSquare, SquareOf(form, redSpy));
 				Assert.Equal(-1, SquareOf(form, blueMarshal));
+				Assert.Equal(Pixel(Image.FromFile("pictures/r1.gif")), Pixel(redSpy.getFigur().Image));
+				Assert.Equal(Pixel(Image.FromFile("pictures/bh.gif")), Pixel(blueMarshal.getFigur().Image));
 
 				Figur redMiner = form.red.getThis(10), blueBomb = form.blue.getThis(34);
 				int bombSquare = SquareOf(form, blueBomb);
@@ -228,6 +268,20 @@ namespace LORVITRA.Tests
 				typeof(Game).GetMethod("newGame", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
 				Assert.All(Enumerable.Range(0, 40), i => Assert.False(form.blue.getFigur(i).Visible));
 				Assert.All(Enumerable.Range(0, 40), i => Assert.True(form.red.getFigur(i).Visible));
+			}
+		}
+
+		[Fact]
+		public void AClickWithoutADragLeavesThePieceAndTheTurn()
+		{
+			using (Game form = StartedGame())
+			{
+				form.enemie = new Remote(form);
+				Figur five = form.red.getThis(19);
+				Mouse(five, "figurMouseDown");
+				Mouse(five, "figurMouseUp");
+				Assert.Equal(79, SquareOf(form, five));
+				Assert.True(form.myPlayer.getDran());
 			}
 		}
 

@@ -137,6 +137,8 @@ namespace Stratego
                         // In play mode the piece is not dragged freely; blockMoving makes
                         // MouseMove step it square by square through PlaceCheck instead.
                         blockMoving = true;
+                        // No target yet: released without a move, the piece stays where it is
+                        PlaceThere = -1;
                         myGUI.statusBar1.Text = "  " + name + " wurde selektiert";
                         ShowGhost();
                         return;
@@ -426,6 +428,9 @@ namespace Stratego
                 figur.Location = new Point(xpos, ypos);
                 myGUI.CounterChange(type, 1);
                 MakeSmall();
+                // Back on the shelf it stands on no square
+                currentFeld = myGUI.TempFeld;
+                myGUI.beginCheck();
                 return;
             }
             else
@@ -447,8 +452,8 @@ namespace Stratego
                     {
                         figur.Location = myGUI.meineSpielfelder.placeFigur(this, feldnumber);
                         myGUI.meineSpielfelder.reDrawFigures();
-                        // beginCheck runs only after a placement onto an empty square, not after a
-                        // swap.
+                        // beginCheck runs after a placement onto an empty square or a drop onto
+                        // the shelf, not after a swap.
                         myGUI.beginCheck();
                         myGUI.statusBar1.Text = "  Bereit";
                         return;
@@ -734,13 +739,15 @@ namespace Stratego
         public void ShowEnemie2()
         {
             myGUI.HideFightBorders();
+            // The enemy is taken before the fight, as a winning red piece then stands on its square
+            Figur enemie = myGUI.meineSpielfelder.getFigur(PlaceThere - 100);
             Fight();
             // fight happened
             if (team == "blue")
                 LoadHidingImage();
             else
             {
-                myGUI.meineSpielfelder.getFigur(PlaceThere - 100).LoadHidingImage();
+                enemie.LoadHidingImage();
                 Finish();
             }
         }

@@ -506,7 +506,8 @@ namespace Stratego
 			{
 				buttonbegin.Enabled=true;
 			}
-			buttonbegin.Enabled=true;
+			else
+				buttonbegin.Enabled=false;
 		}
 
 		private void Stratego_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -539,11 +540,11 @@ namespace Stratego
 				Picker = rnd.Next(1,3);
 				if (Picker == 1)
 				{							
-					SelectedArray = placeArray1;
+					SelectedArray = (int[])placeArray1.Clone();
 				}
 				if (Picker == 2)
 				{						
-					SelectedArray = placeArray2;
+					SelectedArray = (int[])placeArray2.Clone();
 				}
 				Console.WriteLine(Convert.ToString(Picker));
 				break;
@@ -564,7 +565,7 @@ namespace Stratego
 					if (SelectedArray[n] == PlaceFigur)
 					{
 						// Marks the slot as used so the next search for the same value finds the
-						// next slot.
+						// next slot; this is a copy, so the setup array stays whole for a later game.
 						SelectedArray[n] = 99;
 						FinalPlaceArray[i]=n;
 						break;
@@ -674,7 +675,8 @@ namespace Stratego
 			myPlayer.makeTurn(1,1,1);
 			buttonreset.Enabled= true;
 			buttonbegin.Text = "Spiel beginnen";
-			buttonbegin.Enabled = true;
+			// The red pieces go back to the shelf; beginCheck enables the button once all 40 stand
+			buttonbegin.Enabled = false;
 			buttonreset.Show();
 			buttonreset.Enabled=true;
 			Reset();
