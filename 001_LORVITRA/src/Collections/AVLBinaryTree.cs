@@ -195,8 +195,8 @@ namespace LORVITRA.Collections
 			Node nA = node;
 			Node nB = nA.Left;
 			Node nD = nA.Right;
-			Node nE = ((Node)nD).Left;
-			Node nF = ((Node)nD).Right;
+			Node nE = nD.Left;
+			Node nF = nD.Right;
 			Node nC = nA.Parent;
 
 			// Both nodes are detached before relinking so that no child keeps a stale parent while
@@ -212,9 +212,9 @@ namespace LORVITRA.Collections
 			// A null parent means A was the root, so D becomes the new root; otherwise D is
 			// attached under C by key comparison.
 			if(nC == null)
-				Root = (Node)nD;
+				Root = nD;
 			else
-				nC.Attach((Node)nD, KeyComparer);
+				nC.Attach(nD, KeyComparer);
 
 
 			((AVLNode)nA).CalculateDepth();
@@ -236,10 +236,10 @@ namespace LORVITRA.Collections
 			Node nA = node;
 			Node nB = nA.Left;
 			Node nD = nA.Right;
-			Node nE = ((Node)nD).Left;
-			Node nF = ((Node)nD).Right;
-			Node nG = ((Node)nE).Left;
-			Node nH = ((Node)nE).Right;
+			Node nE = nD.Left;
+			Node nF = nD.Right;
+			Node nG = nE.Left;
+			Node nH = nE.Right;
 			Node nC = nA.Parent;
 
 			nA.Unlink();
@@ -256,9 +256,9 @@ namespace LORVITRA.Collections
 			nE.Right = nD;
 
 			if(nC == null)
-				Root = (Node)nE;
+				Root = nE;
 			else
-				nC.Attach((Node)nE, KeyComparer);
+				nC.Attach(nE, KeyComparer);
 
 			
 			((AVLNode)nA).CalculateDepth();
@@ -281,10 +281,10 @@ namespace LORVITRA.Collections
 			Node nA = node;
 			Node nB = nA.Left;
 			Node nD = nA.Right;
-			Node nE = ((Node)nB).Left;
-			Node nF = ((Node)nB).Right;
-			Node nG = ((Node)nF).Left;
-			Node nH = ((Node)nF).Right;
+			Node nE = nB.Left;
+			Node nF = nB.Right;
+			Node nG = nF.Left;
+			Node nH = nF.Right;
 			Node nC = nA.Parent;
 
 			nA.Unlink();
@@ -301,9 +301,9 @@ namespace LORVITRA.Collections
 			nF.Right = nA;
 
 			if(nC == null)
-				Root = (Node)nF;
+				Root = nF;
 			else
-				nC.Attach((Node)nF, KeyComparer);
+				nC.Attach(nF, KeyComparer);
 
 			
 			((AVLNode)nA).CalculateDepth();
@@ -326,8 +326,8 @@ namespace LORVITRA.Collections
 			Node nA = node;
 			Node nB = nA.Left;
 			Node nD = nA.Right;
-			Node nE = ((Node)nB).Left;
-			Node nF = ((Node)nB).Right;
+			Node nE = nB.Left;
+			Node nF = nB.Right;
 			Node nC = nA.Parent;
 
 			nA.Unlink();
@@ -340,9 +340,9 @@ namespace LORVITRA.Collections
 			nB.Right = nA;
 
 			if(nC == null)
-				Root = (Node)nB;
+				Root = nB;
 			else
-				nC.Attach((Node)nB, KeyComparer);
+				nC.Attach(nB, KeyComparer);
 
 			
 			((AVLNode)nA).CalculateDepth();
@@ -527,7 +527,7 @@ namespace LORVITRA.Collections
 			/// <returns>New instance that is a copy of the current instance.</returns>
 			public new AVLNode Clone()
 			{
-				return (AVLNode)((Node)this).Clone(false);
+				return (AVLNode)Clone(false);
 			}
 
 			/// <summary>
