@@ -34,15 +34,15 @@ namespace LORVITRA.UI {
 			if ( m.Msg == WM_MOUSEACTIVATE ) {
 				// The high word of lParam is the mouse message that caused activation; its low
 				// byte 0x01, 0x04 or 0x07 marks the left, right or middle button-down.
-				MouseButtons	buttons	= (MouseButtons)0;
+				MouseButtons	buttons	= MouseButtons.None;
 				if ( ((int)m.LParam & 0xFF0000) == 0x010000 ) buttons |= MouseButtons.Left;
 				if ( ((int)m.LParam & 0xFF0000) == 0x040000 ) buttons |= MouseButtons.Right;
 				if ( ((int)m.LParam & 0xFF0000) == 0x070000 ) buttons |= MouseButtons.Middle;
 				_Control.OnMouseDown(new MouseEventArgs(buttons, 1, 0, 0, 0));
 
-				// 4 is MA_NOACTIVATEANDEAT: the window is not activated and the click is
-				// discarded, so the content sees it only through OnMouseDown above.
-				m.Result	= (IntPtr)4;
+				// The window is not activated and the click is discarded, so the content sees it
+				// only through OnMouseDown above.
+				m.Result	= (IntPtr)MA_NOACTIVATEANDEAT;
 			} else base.WndProc(ref m);
 		}
 
@@ -127,7 +127,7 @@ namespace LORVITRA.UI {
 						this.Bounds			= new Rectangle(this.Bounds.Left, this.Bounds.Top-diffHeight, this.Bounds.Width, this.Bounds.Height+diffHeight);
 					} else {
 						// From 0.05, reaching 1.0 takes about 62 ticks.
-						var opacity	= this.Opacity * 1.05;
+						double	opacity	= this.Opacity * 1.05;
 						if ( opacity > 1.0 ) {
 							opacity	= 1.0;
 							_State	= ToastPopupState.Waiting;
