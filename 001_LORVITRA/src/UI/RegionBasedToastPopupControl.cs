@@ -22,24 +22,24 @@ namespace LORVITRA.UI
 		protected override void OnMouseMove(MouseEventArgs e) {
 			base.OnMouseMove (e);
 
-			ClickableRegion clickedRegion = null;
+			ClickableRegion hoveredRegion = null;
 			// The first enabled region containing the point wins, so overlapping regions are
 			// resolved by collection order.
 			foreach (ClickableRegion r in _Regions) {
 				if (!r.Enabled) continue;
 				if (r.Region.Contains(e.X, e.Y)) {
-					clickedRegion = r;
+					hoveredRegion = r;
 					break;
 				}
 			}
 
 			// Fires only when the hovered region changes, and always sends leave to the old region
 			// before enter to the new one.
-			if (clickedRegion != _CurrentRegion) {
+			if (hoveredRegion != _CurrentRegion) {
 				if (_CurrentRegion != null) {
 					_CurrentRegion.OnMouseLeave(new RegionEventArgs(_CurrentRegion, this.ToastPopup));
 				}
-				_CurrentRegion = clickedRegion;
+				_CurrentRegion = hoveredRegion;
 				if (_CurrentRegion != null) {
 					_CurrentRegion.OnMouseEnter(new RegionEventArgs(_CurrentRegion, this.ToastPopup));
 				}

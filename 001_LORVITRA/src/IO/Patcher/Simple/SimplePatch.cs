@@ -466,44 +466,44 @@ namespace LORVITRA.IO.Patcher.Simple
 					}
 					else
 					{
-						int oldOldPosition, newNewPosition;
+						int oldPoint, newPoint;
 
 						// Otherwise, try to find the nearest resynchronization points
-						if (oldBuffer.Resynchronize(newBuffer, blockSize, out oldOldPosition, out newNewPosition))
+						if (oldBuffer.Resynchronize(newBuffer, blockSize, out oldPoint, out newPoint))
 						{
 							// If we have a both synchronization points
-							if (oldOldPosition > 0 && newNewPosition > 0)
+							if (oldPoint > 0 && newPoint > 0)
 							{
 								// Delete and insert the differences
-								operations.Add(new DeleteOperation(oldOldPosition));
-								operations.Add(new InsertOperation(newNewPosition, newBuffer.Position));
+								operations.Add(new DeleteOperation(oldPoint));
+								operations.Add(new InsertOperation(newPoint, newBuffer.Position));
 
-								oldBuffer.Skip(oldOldPosition);
-								newBuffer.Skip(newNewPosition);
+								oldBuffer.Skip(oldPoint);
+								newBuffer.Skip(newPoint);
 							}
 							else
 							{
 								// Okay, we have no distance between one of the positions
 								// Meaning that the two files contains mismatches (ie. the block is appended, inserted, or deleted)
 
-								Debug.Assert(oldOldPosition > 0 || newNewPosition > 0, "Internal error; both oldPoint and newPoint should not be 0 at this point");
+								Debug.Assert(oldPoint > 0 || newPoint > 0, "Internal error; both oldPoint and newPoint should not be 0 at this point");
 
 								// Resynchronize is only reached when the first bytes differ, and a
 								// match at offset 0 on both sides would mean the first bytes were
 								// equal, so one of the two offsets is nonzero here.
-								if (oldOldPosition > 0)
+								if (oldPoint > 0)
 								{
 									// If the old position is greater than 0, a sort of append/delete is necessary
-									operations.Add(new DeleteOperation(oldOldPosition));
+									operations.Add(new DeleteOperation(oldPoint));
 
-									oldBuffer.Skip(oldOldPosition);
+									oldBuffer.Skip(oldPoint);
 								}
 								else
 								{
 									// Otherwise, we just append the remaining new position block (that was inserted)
-									operations.Add(new InsertOperation(newNewPosition, newBuffer.Position));
+									operations.Add(new InsertOperation(newPoint, newBuffer.Position));
 
-									newBuffer.Skip(newNewPosition);
+									newBuffer.Skip(newPoint);
 								}
 							}
 						}
