@@ -110,12 +110,10 @@ namespace Stratego {
 			Spielfeldhintergrund.BringToFront();
 		}
 		public int getX(){
-			int myX = Spielfeldhintergrund.Location.X + myGUI.Left ;
-			return myX;
+			return Spielfeldhintergrund.Location.X + myGUI.Left;
 		}
 		public int getY(){
-			int myY = Spielfeldhintergrund.Location.Y + myGUI.Top ;
-			return myY;
+			return Spielfeldhintergrund.Location.Y + myGUI.Top;
 		}
 	}
 	public class Spielfelder
