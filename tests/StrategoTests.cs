@@ -14,9 +14,9 @@ namespace LORVITRA.Tests
 	{
 		static readonly int[] Lakes = { 42, 43, 46, 47, 52, 53, 56, 57 };
 
-		static void Call(Game form, string method)
+		static void Call(object target, string handler, EventArgs args)
 		{
-			typeof(Game).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+			target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { null, args });
 		}
 
 		/// Spiel › Neu... › gegen Computer › Mittel, in the folder that holds stratego.ini, pictures/ and sounds/
@@ -24,7 +24,7 @@ namespace LORVITRA.Tests
 		{
 			Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 			Game form = new Game();
-			Call(form, "MMMittel_Click");
+			Call(form, "MMMittel_Click", EventArgs.Empty);
 			return form;
 		}
 
@@ -37,13 +37,13 @@ namespace LORVITRA.Tests
 				Figur figur = form.red.getThis(i);
 				figur.setLocation(form.meineSpielfelder.placeFigur(figur, 60 + i));
 			}
-			Call(form, "buttonbegin_Click");
+			Call(form, "buttonbegin_Click", EventArgs.Empty);
 			return form;
 		}
 
 		static void Mouse(Figur figur, string handler)
 		{
-			typeof(Figur).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(figur, new object[] { null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+			Call(figur, handler, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 		}
 
 		static bool BeginEnabled(Game form)
