@@ -272,6 +272,28 @@ namespace LORVITRA.Tests
 		}
 
 		[Fact]
+		public void ClosingInfoLeavesTheMainWindowEnabled()
+		{
+			using (Game form = NewGame())
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				form.Show();
+				timer.Tick += delegate
+				{
+					Form info = Application.OpenForms.OfType<Info>().FirstOrDefault();
+					if (info != null && info.Visible)
+					{
+						timer.Stop();
+						info.Controls.OfType<Button>().Single().PerformClick();
+					}
+				};
+				timer.Start();
+				Call(form, "MMInfo_Click", EventArgs.Empty);
+				Assert.True(form.Enabled);
+			}
+		}
+
+		[Fact]
 		public void AClickWithoutADragLeavesThePieceAndTheTurn()
 		{
 			using (Game form = StartedGame())

@@ -114,8 +114,8 @@ namespace Stratego
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			// Disposing the form also ends the ShowDialog call that opened it.
-			Dispose(true);
+			// Closing the form ends the ShowDialog call that opened it and enables its owner again.
+			Close();
 		}
 
 		private void Info_Load(object sender, System.EventArgs e)
